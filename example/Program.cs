@@ -39,8 +39,9 @@ GameObject spawner = new GameObject("Spawner");
 Engine.Set(spawner.AddComponent<ObstacleSpawner>(), "fadeInTime", 1f).obstacles = new[] { fish, rock };
 foreach ((float x, float y) in new[] { (-0.5f, -8f), (0.5f, -3f), (-0.5f, 2f), (0.5f, 7f) })
 {
-    new GameObject("SpawnPoint").transform.SetParent(spawner.transform);
-    spawner.transform.Cast<Transform>().Last().position = new Vector3(x, y, 0);
+    GameObject point = new GameObject("SpawnPoint");
+    point.transform.position = new Vector3(x, y, 0);
+    point.transform.SetParent(spawner.transform);
 }
 
 int frames = 0;
