@@ -28,12 +28,14 @@ public class ObstacleSpawner : MonoBehaviour
     {
         PlayerMovement.SpawnObstacles += StartSpawnCoroutine;
         PlayerMovement.MakeSpawnLocationAvailable += MakeSpawnAvailable;
+        PreyMovement.MakeSpawnLocationAvailable += MakeSpawnAvailable;
     }
 
     private void OnDisable()
     {
         PlayerMovement.SpawnObstacles -= StartSpawnCoroutine;
         PlayerMovement.MakeSpawnLocationAvailable -= MakeSpawnAvailable;
+        PreyMovement.MakeSpawnLocationAvailable -= MakeSpawnAvailable;
     }
 
     /// <summary>

@@ -20,6 +20,7 @@ public class PreyMovement : MonoBehaviour
     private float moveDirection;
 
     private Rigidbody2D rb;
+    public static event System.Action<Transform> MakeSpawnLocationAvailable;
 
     // Start is called before the first frame update
     void Start()
@@ -38,9 +39,14 @@ public class PreyMovement : MonoBehaviour
         if(moveSpeed > 0)
             Move();
 
-        // Leaving the x range of -8 to 8 destroys the creature.
+        // Leaving the x range of -8 to 8 destroys the creature and frees its spawn point.
         if(Mathf.Abs(rb.position.x) > 8)
         {
+            ObjectInfo info = GetComponent<ObjectInfo>();
+            if(info != null)
+            {
+                MakeSpawnLocationAvailable?.Invoke(info.spawnLocation);
+            }
             Destroy(gameObject);
         }
     }

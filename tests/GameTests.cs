@@ -200,6 +200,17 @@ public class GameTests : System.IDisposable
         rb.position = new Vector2(9, 0);
         Run(1);
         Assert.DoesNotContain(prey, Engine.objects);
+        // A spawned one that wanders off frees its point, so the next landing refills it.
+        Hook(0, -13.5f);
+        Spawner(3);
+        Run(1);
+        GameObject wanderer = Engine.Find<ObjectInfo>().Single().gameObject;
+        wanderer.AddComponent<Rigidbody2D>();
+        wanderer.AddComponent<PreyMovement>();
+        wanderer.transform.position = new Vector3(9, 5, 0);
+        Run(1);
+        Land(Catchable(At("Crab", 0, 0), -50));
+        Assert.Single(Engine.Find<ObjectInfo>());
     }
 
     [Fact]
