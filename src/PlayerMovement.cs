@@ -72,7 +72,7 @@ public class PlayerMovement : MonoBehaviour
         {
             // Runs every frame while below the bottom line; an empty catch just sends the hook
             // back up.
-            TryCathingObject();
+            TryCatchingObject();
         }
 
         
@@ -95,7 +95,7 @@ public class PlayerMovement : MonoBehaviour
         rising = false;
     }
 
-    private void TryCathingObject()
+    private void TryCatchingObject()
     {
         if(caughtObject.Count <= 0) //Catch nothing
         {
