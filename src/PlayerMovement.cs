@@ -28,7 +28,7 @@ public class PlayerMovement : MonoBehaviour
     public static event Action<Transform> MakeSpawnLocationAvailable;
     public static event Action<int> SpawnObstacles;
     private Rigidbody2D rb;
-    private List<ObjectInfo> caughtObject = new List<ObjectInfo>();
+    private List<ObjectInfo> caughtObjects = new List<ObjectInfo>();
     private int obstaclesTargetAmount = 1;
     // Start is called before the first frame update
     void Start()
@@ -82,13 +82,13 @@ public class PlayerMovement : MonoBehaviour
     private void AttachObject(ObjectInfo obj)
     {
         // A trigger can fire more than once for the same object.
-        if (caughtObject.Contains(obj)) //Already caught
+        if (caughtObjects.Contains(obj)) //Already caught
         {
             return;
         }
         // Parenting makes the catch travel with the hook.
         obj.transform.SetParent(gameObject.transform);
-        caughtObject.Add(obj);
+        caughtObjects.Add(obj);
         speed = reelSpeed;
         // Speed is set from this object alone, so only the latest catch's multiplier applies.
         speed = speed * obj.movementMultiplier;
@@ -97,7 +97,7 @@ public class PlayerMovement : MonoBehaviour
 
     private void TryCatchingObject()
     {
-        if(caughtObject.Count <= 0) //Catch nothing
+        if(caughtObjects.Count <= 0) //Catch nothing
         {
             rising = true;
             speed = riseSpeed;
@@ -105,7 +105,7 @@ public class PlayerMovement : MonoBehaviour
         }
         // Every caught object is scored, its spawn point freed and a popup shown before it is
         // destroyed.
-        foreach (ObjectInfo info in caughtObject)
+        foreach (ObjectInfo info in caughtObjects)
         {
             AddPoints?.Invoke(info.scoreValue);
             if(info.spawnLocation != null)
@@ -131,7 +131,7 @@ public class PlayerMovement : MonoBehaviour
         }
 
         // Cleared after the loop because the list cannot be modified while it is being iterated.
-        caughtObject.Clear();
+        caughtObjects.Clear();
 
         rising = true;
         hookActive = true;
