@@ -28,7 +28,7 @@ public class PreyMovement : MonoBehaviour
         rb = GetComponent<Rigidbody2D>();
         // A random start phase keeps several creatures from bobbing in sync.
         floatingTimer = Random.Range(0, floatingDuration);
-        floatingUp = Random.Range(0f, 1f) > 0.5f ? true : false;
+        floatingUp = Random.Range(0f, 1f) > 0.5f;
     }
 
     // Update is called once per frame
